@@ -26,13 +26,12 @@ public class InstallTests
         return manifest;
     }
 
-    private string Package(string version)
+    private void Package(string version)
     {
         var folder = Path.Combine(_root, version);
         Directory.CreateDirectory(Path.Combine(folder, "bin"));
         File.WriteAllText(Path.Combine(folder, "Ralvirix.addin"), "<RevitAddIns />");
         File.WriteAllText(Path.Combine(folder, "bin", "Ralvirix.dll"), "dll");
-        return folder;
     }
 
     [Fact]
