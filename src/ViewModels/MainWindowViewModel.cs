@@ -21,6 +21,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
 {
     private readonly InstallerManifest _manifest;
     private readonly StringBuilder _log = new();
+    private bool _isInstalling;
     public string Title { get; } = "Ralvirix Installer";
     private string _productName = string.Empty;
     public string ProductName
@@ -94,8 +95,8 @@ public class MainWindowViewModel : INotifyPropertyChanged
         LoadManifestInfo();
 
         // RunInstallAsync catches its own exceptions, so install errors end in the log and a
-        // dialog.
-        InstallCommand = new RelayCommand(async _ => await RunInstallAsync(), null);
+        // dialog. The command is off while an install runs, so a second click cannot start another.
+        InstallCommand = new RelayCommand(async _ => await RunInstallAsync(), _ => !_isInstalling);
 
         LoadRevitVersions();
 
@@ -138,6 +139,8 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
     private async Task RunInstallAsync()
     {
+        _isInstalling = true;
+
         try
         {
             StatusText = "Status: Loading installer manifest...";
@@ -230,6 +233,11 @@ public class MainWindowViewModel : INotifyPropertyChanged
                 "Install Error",
                 System.Windows.MessageBoxButton.OK,
                 System.Windows.MessageBoxImage.Error);
+        }
+        finally
+        {
+            _isInstalling = false;
+            CommandManager.InvalidateRequerySuggested();
         }
     }
 
