@@ -172,11 +172,11 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
                 StatusText = "Status: Package validation failed.";
 
-                System.Windows.MessageBox.Show(
+                MessageBox.Show(
                     "Package validation failed. Check the installer log.",
                     "Install",
-                    System.Windows.MessageBoxButton.OK,
-                    System.Windows.MessageBoxImage.Warning);
+                    MessageBoxButton.OK,
+                    MessageBoxImage.Warning);
 
                 return;
             }
@@ -214,11 +214,11 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
             Log("Installation complete.");
 
-            System.Windows.MessageBox.Show(
+            MessageBox.Show(
                 "Ralvirix View Reference Manager installation completed.",
                 "Install",
-                System.Windows.MessageBoxButton.OK,
-                System.Windows.MessageBoxImage.Information);
+                MessageBoxButton.OK,
+                MessageBoxImage.Information);
         }
         catch (Exception ex)
         {
@@ -228,11 +228,11 @@ public class MainWindowViewModel : INotifyPropertyChanged
             // message.
             Log(ex.ToString());
 
-            System.Windows.MessageBox.Show(
+            MessageBox.Show(
                 ex.Message,
                 "Install Error",
-                System.Windows.MessageBoxButton.OK,
-                System.Windows.MessageBoxImage.Error);
+                MessageBoxButton.OK,
+                MessageBoxImage.Error);
         }
         finally
         {
