@@ -145,14 +145,12 @@ public class MainWindowViewModel : INotifyPropertyChanged
         {
             StatusText = "Status: Loading installer manifest...";
 
+            // Uses the manifest read in the constructor; it is not read again here.
             Log("Loading installer manifest...");
 
-            // Uses the manifest read in the constructor; it is not read again here.
-            var manifest = _manifest;
-
-            Log($"Product: {manifest.ProductName}");
-            Log($"Version: {manifest.ProductVersion}");
-            Log($"Package count: {manifest.Packages.Count}");
+            Log($"Product: {_manifest.ProductName}");
+            Log($"Version: {_manifest.ProductVersion}");
+            Log($"Package count: {_manifest.Packages.Count}");
 
             StatusText = "Status: Validating packages...";
 
@@ -160,7 +158,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
 
             var validationService = new PackageValidationService();
 
-            var validation = validationService.Validate(manifest);
+            var validation = validationService.Validate(_manifest);
 
             // On failure every message is logged and nothing is installed.
             if (!validation.IsValid)
@@ -181,9 +179,9 @@ public class MainWindowViewModel : INotifyPropertyChanged
                 return;
             }
 
-            Log($"InstallRoot = {manifest.InstallRoot}");
+            Log($"InstallRoot = {_manifest.InstallRoot}");
 
-            foreach (var package in manifest.Packages)
+            foreach (var package in _manifest.Packages)
             {
                 Log($"Package: {package.RevitVersion}");
                 // Source folders are resolved against the executable's directory; only the
@@ -205,7 +203,7 @@ public class MainWindowViewModel : INotifyPropertyChanged
             await Task.Run(() =>
             {
                 installService.Install(
-                    manifest,
+                    _manifest,
                     RevitVersions.ToList());
             });
 
