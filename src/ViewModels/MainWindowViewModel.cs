@@ -145,9 +145,9 @@ public class MainWindowViewModel : INotifyPropertyChanged
         {
             StatusText = "Status: Loading installer manifest...";
 
-            // Uses the manifest read in the constructor; it is not read again here.
             Log("Loading installer manifest...");
 
+            // Uses the manifest read in the constructor; it is not read again here.
             Log($"Product: {_manifest.ProductName}");
             Log($"Version: {_manifest.ProductVersion}");
             Log($"Package count: {_manifest.Packages.Count}");
